@@ -32,8 +32,7 @@ namespace SearchItem.Tests
         [InlineData("This item can't be taken", "give Bob potion", "aim Bob", "press K", "wait 1", "use Bob", "wait 2.5")]
         [InlineData("Nothing to take", "aim Bob", "press K", "wait 3.2")]
         [InlineData(null, "give Bob potion", "aim Bob", "press K", "wait 1", "move Alice 0.6 0", "wait 2.5")]
-        [InlineData(null, "give Bob potion", "aim Bob", "press K", "wait 1", "state lobby", "wait 0.1", "state playing", "wait 2.5")]
-        public void ASearchTakesNothingWhenTheItemIsInUseTheHandsAreEmptyTheSearcherMovesOrTheLobbyComes(string toast, params string[] script)
+        public void ASearchTakesNothingWhenTheItemIsInUseTheHandsAreEmptyOrTheSearcherMoves(string toast, params string[] script)
         {
             Session s = Play(script);
             Assert.Null(s.Players["Alice"].Item);
@@ -50,6 +49,15 @@ namespace SearchItem.Tests
             ActionRequests.Request("search-item.complete", alice, bob.Index, Vector3.zero);
             Run(s, "wait 2.5");
             Assert.IsType<Potion>(bob.Item);
+        }
+
+        [Fact]
+        public void EnteringTheLobbyDropsTheSearchOnBothSides()
+        {
+            Session s = Play("give Bob potion", "aim Bob", "press K", "wait 1", "state lobby", "wait 0.1", "state playing", "wait 2.5");
+            ActionRequests.Request("search-item.complete", s.Players["Alice"], s.Players["Bob"].Index, Vector3.zero);
+            Assert.IsType<Potion>(s.Players["Bob"].Item);
+            Assert.Empty(StandIn.Screen);
         }
 
         [Fact]
