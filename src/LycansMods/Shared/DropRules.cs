@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace LycansMods.Shared
@@ -15,7 +16,7 @@ namespace LycansMods.Shared
         /// Enregistre un prédicat partagé : les objets pour lesquels il renvoie
         /// true ne peuvent être lâchés.
         /// </summary>
-        public static void RegisterUndroppable(System.Func<Item, bool> predicate)
+        public static void RegisterUndroppable(Func<Item, bool> predicate)
         {
             if (predicate == null)
             {
@@ -24,12 +25,12 @@ namespace LycansMods.Shared
             // The list lives in AppDomain data, so every mod's own copy of this class shares it;
             // static fields would be separate per assembly. Data of another type under this key is
             // treated as absent and replaced.
-            System.Collections.Generic.List<System.Func<Item, bool>> list =
-                System.AppDomain.CurrentDomain.GetData(Key) as System.Collections.Generic.List<System.Func<Item, bool>>;
+            List<Func<Item, bool>> list =
+                AppDomain.CurrentDomain.GetData(Key) as List<Func<Item, bool>>;
             if (list == null)
             {
-                list = new System.Collections.Generic.List<System.Func<Item, bool>>();
-                System.AppDomain.CurrentDomain.SetData(Key, list);
+                list = new List<Func<Item, bool>>();
+                AppDomain.CurrentDomain.SetData(Key, list);
             }
             // Duplicates are not checked, so a predicate registered twice runs twice.
             list.Add(predicate);
@@ -38,16 +39,15 @@ namespace LycansMods.Shared
         /// <summary>True si un prédicat enregistré désigne cet objet.</summary>
         public static bool IsUndroppable(Item item)
         {
-            System.AppDomain app = System.AppDomain.CurrentDomain;
-            System.Collections.Generic.List<System.Func<Item, bool>> list =
-                app.GetData(Key) as System.Collections.Generic.List<System.Func<Item, bool>>;
+            List<Func<Item, bool>> list =
+                AppDomain.CurrentDomain.GetData(Key) as List<Func<Item, bool>>;
             if (list == null)
             {
                 return false;
             }
             // Predicates run in registration order and the first true wins. An exception thrown by
             // a predicate reaches the caller.
-            foreach (System.Func<Item, bool> rule in list)
+            foreach (Func<Item, bool> rule in list)
             {
                 if (rule(item))
                 {
